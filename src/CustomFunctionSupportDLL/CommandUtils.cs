@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using CommandInterfaces;
+using System.Collections;
+
+namespace CommandEngine
+{
+	public class CommandUtils
+	{
+		public static ICommandInterface GetNextCommandObjAfterObject(ICommandInterface foundObject, IList inputList)
+		{
+			bool found = false;
+
+			// Go through each immediate sub command object of the input
+			// Do a recursive call on each command object (if there happens to be sub objects).
+			// If one of the sub command objects contains the foundObject go to the next one.
+			// In the end if we find the foundObject return the next object.
+			foreach (ICommandInterface cmdObj in inputList)
+			{
+				if (found)
+				{
+					return cmdObj;
+				}
+				if (cmdObj == foundObject)
+				{
+					found = true;
+				}
+				IList subList = null;
+				subList = cmdObj as IList;
+				if (subList != null && subList.Count > 0)
+				{
+					ICommandInterface nextSubCmdObj = GetNextCommandObjAfterObject(foundObject, subList);
+					if (nextSubCmdObj != null)
+					{
+						return nextSubCmdObj;
+					}
+				}
+			}
+			return null;
+		}
+	}
+}
