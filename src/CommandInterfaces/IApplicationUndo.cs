@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace CommandInterfaces
+{
+	public interface IApplicationUndo
+	{
+		IUndoContainer GetUndoContainer(string UndoContainerName);
+		IUndoContainer ActiveUndoContainer { get; set; }
+		List<IUndoContainer> UndoContainerList { get; }
+	}
+}

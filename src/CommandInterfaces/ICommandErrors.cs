@@ -1,0 +1,7 @@
+namespace CommandInterfaces
+{
+	public interface ICommandErrors
+	{
+		bool GetNumRuntimeErrors(ref int Count);
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace CommandInterfaces
+{
+	public interface ICommandFormEditor
+	{
+		List<string> SupportedCommands();
+	}
+}

@@ -1,0 +1,9 @@
+namespace CommandInterfaces
+{
+	public interface ICommandInterface
+	{
+		string Name { get; set; }
+
+		bool Run(RunModes Mode, IAppContext AppContext);
+	}
+}

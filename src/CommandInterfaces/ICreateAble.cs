@@ -1,0 +1,9 @@
+namespace CommandInterfaces
+{
+	public interface ICreateAble
+	{
+		object Clone();
+
+		object CreateNewObject();
+	}
+}

@@ -1,0 +1,7 @@
+namespace CommandInterfaces
+{
+	public interface IDataContainer
+	{
+		string ContainerName { get; }
+	}
+}

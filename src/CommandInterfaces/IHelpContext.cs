@@ -1,0 +1,6 @@
+namespace CommandInterfaces
+{
+	public interface IHelpContext
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace CommandInterfaces
+{
+	public interface INorleriaPluginProxy
+	{
+		List<string> SupportedCommands();
+		object CreateObject();
+	}
+}

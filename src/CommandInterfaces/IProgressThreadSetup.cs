@@ -1,0 +1,8 @@
+namespace CommandInterfaces
+{
+	public interface IProgressThreadSetup
+	{
+		void SetupThreadSafeOperation();
+		void CloseThreadSafeOperation();
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace CommandInterfaces
+{
+	public interface IResultsLeaf
+	{
+		DateTime SystemTime { get; set; }
+		object ResultItem { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace CommandInterfaces
+{
+	public interface IUndoContainer
+	{
+		string UndoContainerName { get; }
+	}
+}

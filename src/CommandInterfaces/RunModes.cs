@@ -1,0 +1,7 @@
+namespace CommandInterfaces
+{
+	public enum RunModes
+	{
+		NORMAL
+	}
+}
