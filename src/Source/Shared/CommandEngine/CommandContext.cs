@@ -376,9 +376,12 @@ namespace CommandEngine
 
 		public void RemoveSubroutineObject( ICommandInterface SubroutineObject )
 		{
-			if( m_SubroutineList.Count > 0 )
+			int index = m_SubroutineList.IndexOf( SubroutineObject );
+			if( index >= 0 )
 			{
-				m_SubroutineList.Remove( SubroutineObject );
+				// The result node at the same index goes too, so GetSubroutineObject keeps the two lists in step.
+				m_SubroutineList.RemoveAt( index );
+				m_SubroutineResultsList.RemoveAt( index );
 			}
 		}
 
