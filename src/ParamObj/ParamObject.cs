@@ -19,13 +19,14 @@ namespace ParamObj
 				return;
 			}
 
+			List<FieldInfo> Fields = PersistedFields();
 			Dictionary<string, object> Values;
 			using (FileStream Stream = File.OpenRead(FilePath))
 			{
-				Values = (Dictionary<string, object>)CreateSerializer().ReadObject(Stream);
+				Values = (Dictionary<string, object>)CreateSerializer(Fields).ReadObject(Stream);
 			}
 
-			foreach (FieldInfo Field in PersistedFields())
+			foreach (FieldInfo Field in Fields)
 			{
 				object Value;
 				if (Values.TryGetValue(Field.Name, out Value))
@@ -37,9 +38,10 @@ namespace ParamObj
 
 		public void SaveObject(string FilePath)
 		{
+			List<FieldInfo> Fields = PersistedFields();
 			Dictionary<string, object> Values = new Dictionary<string, object>();
 
-			foreach (FieldInfo Field in PersistedFields())
+			foreach (FieldInfo Field in Fields)
 			{
 				// A field never set is not written, so that a later load keeps the field's own value.
 				object Value = Field.GetValue(this);
@@ -51,7 +53,7 @@ namespace ParamObj
 
 			using (FileStream Stream = File.Create(FilePath))
 			{
-				CreateSerializer().WriteObject(Stream, Values);
+				CreateSerializer(Fields).WriteObject(Stream, Values);
 			}
 		}
 
@@ -73,9 +75,10 @@ namespace ParamObj
 			return Fields;
 		}
 
-		private DataContractSerializer CreateSerializer()
+		// The persisted fields' types are the known types of the serialized dictionary's values.
+		private DataContractSerializer CreateSerializer(List<FieldInfo> Fields)
 		{
-			return new DataContractSerializer(typeof(Dictionary<string, object>), PersistedFields().ConvertAll(Field => Field.FieldType));
+			return new DataContractSerializer(typeof(Dictionary<string, object>), Fields.ConvertAll(Field => Field.FieldType));
 		}
 	}
 }
