@@ -91,6 +91,7 @@ namespace CommandEngine.Tests
 			Assert.Same(Root[1], CommandUtils.GetNextCommandObjAfterObject((ICommandInterface)Root[0], Root));
 			Assert.Same(Group[1], CommandUtils.GetNextCommandObjAfterObject((ICommandInterface)Group[0], Root));
 			Assert.Same(Root[2], CommandUtils.GetNextCommandObjAfterObject((ICommandInterface)Group, Root));
+			Assert.Same(Root[2], CommandUtils.GetNextCommandObjAfterObject((ICommandInterface)Group[1], Root));
 			Assert.Null(CommandUtils.GetNextCommandObjAfterObject((ICommandInterface)Root[2], Root));
 		}
 

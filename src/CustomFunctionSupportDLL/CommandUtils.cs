@@ -33,6 +33,11 @@ namespace CommandEngine
 					{
 						return nextSubCmdObj;
 					}
+					// Nothing follows inside the sub list when the foundObject ends it (at any depth), so its next sibling is the one.
+					for (IList lastList = subList; !found && lastList != null && lastList.Count > 0; lastList = lastList[lastList.Count - 1] as IList)
+					{
+						found = lastList[lastList.Count - 1] == foundObject;
+					}
 				}
 			}
 			return null;
