@@ -260,8 +260,7 @@ namespace CommandEngine
             m_Mode = Mode;
             m_ClearResult = ClearResult;
             DoRunAllCommands		RunCommands = new DoRunAllCommands();
-            IMacroContext MacroContext = this;
-            RunCommands.Initialize(MacroContext, AppContext, m_Mode, ClearResult);
+            RunCommands.Initialize(this, AppContext, m_Mode, ClearResult);
 
             if (Synchronous)
             {
@@ -945,11 +944,11 @@ namespace CommandEngine
             ResultObject = null;
             StringLen = 0;
 
-            ICommandInterface	delegateRoot = this.FindCategoryRoot(CategoryID);
+            ICommandInterface	categoryRoot = this.FindCategoryRoot(CategoryID);
 
-            if (delegateRoot != null)
+            if (categoryRoot != null)
             {
-                found = FindItemName(ResultName, delegateRoot, out ResultObject,out StringLen);
+                found = FindItemName(ResultName, categoryRoot, out ResultObject,out StringLen);
             }
             return found;
         }
@@ -983,9 +982,9 @@ namespace CommandEngine
                                 {
                                     if (results.Count > 0)
                                     {
-                                        foreach (ResultsLeaf leaf2 in results)
+                                        foreach (ResultsLeaf leaf in results)
                                         {
-                                            list.Add(leaf2.ResultItem);
+                                            list.Add(leaf.ResultItem);
                                         }
 
                                         //We should only find a single name - break out now. Saves time too!
@@ -1003,7 +1002,7 @@ namespace CommandEngine
         public bool DoesStringContainResultName(string Category, string InputString)
         {
             bool	res = false;
-            String	item;
+            String	itemName;
 
             InputString = InputString.ToLower();
 
@@ -1015,14 +1014,14 @@ namespace CommandEngine
 
                 IList			items = root as IList;
 
-                foreach (IResultsComposite item2 in items)
+                foreach (IResultsComposite item in items)
                 {
-                    theItem = item2 as ICommandInterface;
+                    theItem = item as ICommandInterface;
                     if (theItem != null)
                     {
-                        item = theItem.Name.ToLower();
+                        itemName = theItem.Name.ToLower();
 
-                        if (InputString.IndexOf(item) >= 0)
+                        if (InputString.IndexOf(itemName) >= 0)
                         {
                             res = true;
                             break;
@@ -1036,7 +1035,7 @@ namespace CommandEngine
         public bool DoesStringContainVariableName(string input)
         {
             bool	res = false;
-            String	item;
+            String	itemName;
 
             input = input.ToLower();
 
@@ -1048,14 +1047,14 @@ namespace CommandEngine
 
                 IList			items = root as IList;
 
-                foreach (IResultsComposite item2 in items)
+                foreach (IResultsComposite item in items)
                 {
-                    theItem = item2 as ICommandInterface;
+                    theItem = item as ICommandInterface;
                     if (theItem != null)
                     {
-                        item = theItem.Name.ToLower();
+                        itemName = theItem.Name.ToLower();
 
-                        if (input.IndexOf(item) >= 0)
+                        if (input.IndexOf(itemName) >= 0)
                         {
                             res = true;
                             break;
@@ -1234,10 +1233,9 @@ namespace CommandEngine
             {
                 EquationParser.EvaluateEquation equationManager = new EquationParser.EvaluateEquation();
                 Object equationResult = null;
-                IResultContext resultContext = this as IResultContext;
 
-                bool sucess = equationManager.Evaluate(resultContext, Expression, ref equationResult);
-                if (sucess && equationResult != null)
+                bool success = equationManager.Evaluate(this, Expression, ref equationResult);
+                if (success && equationResult != null)
                 {
                     res = equationResult.ToString();
                 }
@@ -1250,7 +1248,7 @@ namespace CommandEngine
         {
             EquationParser.EvaluateEquation equationManager = new EquationParser.EvaluateEquation();
             Object equationResult = null;
-            if (equationManager.Evaluate(this as IResultContext, Expression, ref equationResult))
+            if (equationManager.Evaluate(this, Expression, ref equationResult))
             {
                 return equationResult;
             }
@@ -1297,7 +1295,7 @@ namespace CommandEngine
         bool FindItemByName(string ItemName, ICommandInterface CategoryRoot, out ICommandInterface ResultItem)
         {
             bool				res = false;
-            string				item;
+            string				name;
             string				targetName = ItemName.ToLower();
 
             ResultItem = null;
@@ -1306,14 +1304,14 @@ namespace CommandEngine
             {
                 IList				items = CategoryRoot as IList;
 
-                foreach (ICommandInterface item2 in items)
+                foreach (ICommandInterface item in items)
                 {
-                    item = item2.Name.ToLower();
+                    name = item.Name.ToLower();
 
-                    if (item.Equals(targetName))
+                    if (name.Equals(targetName))
                     {
                         res = true;
-                        ResultItem = item2;
+                        ResultItem = item;
                         break;
                     }
                 }
