@@ -87,16 +87,16 @@ namespace CommandEngine
 		{
 			// Loops through each component. makes each component run and also
 			// keep track of where we are in the list. ONE step at a time.
-			bool isUnderOneEnd = true;
+			bool isBeforeEnd = true;
 			ICommandInterface TestComponent = null;
 
 			int Count = SubComponents.Count;
 
 			if (ComponentIndex >= Count)
 			{
-				isUnderOneEnd = false;
+				isBeforeEnd = false;
 			}
-			if (isUnderOneEnd)
+			if (isBeforeEnd)
 			{
 				TestComponent = SubComponents[ComponentIndex] as ICommandInterface;
 				ComponentIndex++;
@@ -108,15 +108,15 @@ namespace CommandEngine
 				TestComponent.Run(Mode, AppContext);
 				if (ComponentIndex >= Count)
 				{
-					isUnderOneEnd = false;
+					isBeforeEnd = false;
 				}
 			}
-			return isUnderOneEnd;
+			return isBeforeEnd;
 		}
 
 		private bool StepBackward(RunModes Mode, IAppContext AppContext, ArrayList SubComponents, ref int ComponentIndex)
 		{
-			bool isOverOneBegin = true;
+			bool isAfterBegin = true;
 			ICommandInterface TestComponent = null;
 
 			// Loops through each component. makes each component run and also
@@ -127,9 +127,9 @@ namespace CommandEngine
 			ComponentIndex--;
 			if (ComponentIndex < 0)
 			{
-				isOverOneBegin = false;
+				isAfterBegin = false;
 			}
-			if (isOverOneBegin)
+			if (isAfterBegin)
 			{
 				TestComponent = SubComponents[ComponentIndex] as ICommandInterface;
 				if (AppContext.MacroContext.ProgressNotify != null)
@@ -141,9 +141,9 @@ namespace CommandEngine
 			}
 			if (ComponentIndex == 0)
 			{
-				isOverOneBegin = false;
+				isAfterBegin = false;
 			}
-			return isOverOneBegin;
+			return isAfterBegin;
 		}
 	}
 
