@@ -24,8 +24,7 @@ namespace CommandEngine
 				{
 					found = true;
 				}
-				IList subList = null;
-				subList = cmdObj as IList;
+				IList subList = cmdObj as IList;
 				if (subList != null && subList.Count > 0)
 				{
 					ICommandInterface nextSubCmdObj = GetNextCommandObjAfterObject(foundObject, subList);
