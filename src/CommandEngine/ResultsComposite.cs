@@ -28,7 +28,7 @@ namespace CommandEngine
 					}
 				#endregion | Ctor |
 
-				#region | BasePluginObj Implementation |
+				#region | BaseCommandObj Implementation |
 
 				public override ICommandInterface CreateNewObject()
 					{
@@ -37,17 +37,17 @@ namespace CommandEngine
 
 				public override void CopyMembers(ICommandInterface NewObject)
 					{
-						ResultsComposite slot = NewObject as ResultsComposite;
+						ResultsComposite NewComposite = NewObject as ResultsComposite;
 
-						if(slot != null)
+						if(NewComposite != null)
 							{
-								slot.m_MultipleResultsFlag = this.m_MultipleResultsFlag;
-                slot.m_ResultItemID = this.m_ResultItemID;
-                slot.m_SourceItemID = this.m_SourceItemID;
-                slot.m_CategoryID = this.m_CategoryID;
+								NewComposite.m_MultipleResultsFlag = this.m_MultipleResultsFlag;
+                NewComposite.m_ResultItemID = this.m_ResultItemID;
+                NewComposite.m_SourceItemID = this.m_SourceItemID;
+                NewComposite.m_CategoryID = this.m_CategoryID;
 							}
 					}
-				#endregion | BasePluginObj Implementation |
+				#endregion | BaseCommandObj Implementation |
 				#region | Private Methods |
 
 				protected override bool Execute(RunModes Mode, IAppContext AppContext)

@@ -22,7 +22,7 @@ namespace CommandEngine
 						m_Internal = true;
 					}
 				#endregion | Ctor |
-				#region | IBasePluginObj Implementation |
+				#region | BaseCommandObj Implementation |
 
 				public override ICommandInterface CreateNewObject()
 					{
@@ -31,15 +31,15 @@ namespace CommandEngine
 
 				public override void CopyMembers(ICommandInterface NewObject)
 					{
-						ResultsLeaf slot = NewObject as ResultsLeaf;
+						ResultsLeaf NewLeaf = NewObject as ResultsLeaf;
 
-						if(slot != null)
+						if(NewLeaf != null)
 							{
-								slot.m_DateTime = this.m_DateTime;
-                slot.m_ResultObject = this.m_ResultObject;
+								NewLeaf.m_DateTime = this.m_DateTime;
+                NewLeaf.m_ResultObject = this.m_ResultObject;
 							}
 					}
-				#endregion | IBasePluginObj Implementation |
+				#endregion | BaseCommandObj Implementation |
 				#region | Private Methods |
 				protected override bool Execute(RunModes Mode, IAppContext AppContext)
 					{
