@@ -891,18 +891,18 @@ namespace CommandEngine
 
         public object GetResultObject(int Index, string Category, Guid ItemID)
         {
-            ICommandInterface						root = null;
+            ICommandInterface						resultItem = null;
             ICommandInterface						item = null;
             ResultsLeaf					leaf = null;
             object						obj = null;
 
-            ICommandInterface						cRoot = FindCategoryRoot(Category);
+            ICommandInterface						root = FindCategoryRoot(Category);
 
-            if (cRoot != null)
+            if (root != null)
             {
-                if (this.FindItemID(ItemID, cRoot, out root))
+                if (this.FindItemID(ItemID, root, out resultItem))
                 {
-                    IList				items = root as IList;
+                    IList				items = resultItem as IList;
                     if (items != null)
                     {
                         if (Index >= 0 && Index < items.Count)
